@@ -1,5 +1,6 @@
 using FluentResults;
 using Melteria.Masterdata.Extensions;
+using Melteria.Masterdata.LocalEventArgs;
 using Melteria.Masterdata.Localization;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
@@ -14,7 +15,7 @@ using Volo.Abp.Users;
 
 namespace Melteria.Masterdata.Title;
 
-public class TitleManager : DomainService
+public class TitleManager : DomainService, ITitleManager
 {
     private readonly IRepository<TitleEntity, Guid> TitleRepository;
     private IStringLocalizer<MasterdataResource> Localizer;
