@@ -5,7 +5,7 @@ using Microsoft.Extensions.Localization;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;
 using FluentResults;
-using Melteria.Shared.Domain.Shared.Extensions;
+using Melteria.Masterdata.LocalEventArgs;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.Args.Shared;
 using Volo.Abp.EventBus.Local;
@@ -22,7 +22,7 @@ namespace Melteria.Masterdata.BodyPart
     /// FluentResults instead of throwing, and publishes a local event after each successful create,
     /// update or delete.
     /// </summary>
-    public class BodyPartManager : DomainService
+    public class BodyPartManager : DomainService, IBodyPartManager
     {
         private readonly IRepository<BodyPartEntity, Guid> BodyPartRepository;
         private IStringLocalizer<MasterdataResource> Localizer;

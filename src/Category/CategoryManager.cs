@@ -3,7 +3,6 @@ using Melteria.Masterdata.Args.Category;
 using Melteria.Masterdata.Extensions;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.LocalEventArgs;
-using Melteria.Shared.Domain.Provider.Category;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using System;
@@ -21,7 +20,7 @@ namespace Melteria.Masterdata.Category
     /// Domain service for categories: code and name uniqueness, partial updates, and a local event
     /// after create, update and delete.
     /// </summary>
-    public class CategoryManager : DomainService
+    public class CategoryManager : DomainService, ICategoryManager
     {
         private readonly IRepository<CategoryEntity, Guid> CategoryRepository;
         private IStringLocalizer<MasterdataResource> Localizer;

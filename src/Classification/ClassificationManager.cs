@@ -19,7 +19,7 @@ public class ClassificationManager(
     IRepository<ClassificationEntity, Guid> classificationRepository,
     IStringLocalizer<MasterdataResource> localizer,
     ILocalEventBus localEventBus,
-    ICurrentUser currentUser) : DomainService
+    ICurrentUser currentUser) : DomainService, IClassificationManager
 {
     private readonly IRepository<ClassificationEntity, Guid> ClassificationRepository = classificationRepository;
     private IStringLocalizer<MasterdataResource> Localizer = localizer;

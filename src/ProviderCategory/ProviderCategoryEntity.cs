@@ -1,5 +1,4 @@
 using Melteria.Masterdata.Args.ProviderCategory;
-using Melteria.Shared.Domain.Extensions;
 using System;
 using Volo.Abp.Domain.Entities.Auditing;
 using Volo.Abp.MultiTenancy;

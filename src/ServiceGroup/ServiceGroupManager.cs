@@ -7,7 +7,6 @@ using Melteria.Masterdata.Args.ServiceGroup;
 using Melteria.Masterdata.Args.Shared;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.LocalEventArgs;
-using Melteria.Masterdata.PageQueryArgs;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
@@ -20,7 +19,7 @@ using Melteria.Masterdata.Extensions;
 
 namespace Melteria.Masterdata.ServiceGroup;
 
-public class ServiceGroupManager : DomainService
+public class ServiceGroupManager : DomainService, IServiceGroupManager
 {
     private readonly IRepository<ServiceGroupEntity, Guid> ServiceGroupRepository;
     private IStringLocalizer<MasterdataResource> Localizer;
@@ -48,9 +47,9 @@ public class ServiceGroupManager : DomainService
         // The search field is matched as a case-insensitive substring, so a SearchBy such as
         // "codeAndName" applies both filters; together they narrow the results, because both must
         // match.
-        queryable = queryable.WhereIF(Regex.IsMatch(args.SearchBy ?? "", "code", RegexOptions.IgnoreCase),
+        queryable = queryable.WhereIf(Regex.IsMatch(args.SearchBy ?? "", "code", RegexOptions.IgnoreCase),
             x => x.Code.Contains(args.Q));
-        queryable = queryable.WhereIF(Regex.IsMatch(args.SearchBy ?? "", "name", RegexOptions.IgnoreCase),
+        queryable = queryable.WhereIf(Regex.IsMatch(args.SearchBy ?? "", "name", RegexOptions.IgnoreCase),
             x => x.Name.Contains(args.Q));
 
         return Result.Ok(queryable);

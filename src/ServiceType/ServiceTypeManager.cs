@@ -3,7 +3,6 @@ using Melteria.Masterdata.Args.ServiceType;
 using Melteria.Masterdata.Extensions;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.LocalEventArgs;
-using Melteria.Shared.Domain.Shared;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Volo.Abp.Domain.Repositories;

@@ -1,0 +1,27 @@
+using System;
+
+namespace Melteria.Masterdata.Args.BodyPart;
+
+public class CreateBodyPartArgs
+{
+    public Guid Id { get; set; }
+    public string Code { get; set; }
+    public string Name { get; set; }
+    public string? SecondaryLanguageName { get; set; }
+    public string? Description { get; set; }
+    public bool IsActive { get; set; }
+}
+
+/// <summary>A null member leaves the stored value as it is.</summary>
+public class UpdateBodyPartArgs
+{
+    public string? Code { get; set; }
+    public string? Name { get; set; }
+    public string? SecondaryLanguageName { get; set; }
+    public string? Description { get; set; }
+    public bool? IsActive { get; set; }
+}
+
+public class BodyPartCreateFilteredQueryArgs
+{
+}

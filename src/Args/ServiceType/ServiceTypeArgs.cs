@@ -1,0 +1,23 @@
+using System;
+
+namespace Melteria.Masterdata.Args.ServiceType;
+
+public class CreateServiceTypeArgs
+{
+    public Guid Id { get; set; }
+    public string Code { get; set; }
+    public string Name { get; set; }
+    public string? SecondaryLanguageName { get; set; }
+    public string? Description { get; set; }
+    public bool IsActive { get; set; }
+}
+
+/// <summary>A null member leaves the stored value as it is.</summary>
+public class UpdateServiceTypeArgs
+{
+    public string? Code { get; set; }
+    public string? Name { get; set; }
+    public string? SecondaryLanguageName { get; set; }
+    public string? Description { get; set; }
+    public bool? IsActive { get; set; }
+}
