@@ -11,15 +11,15 @@ using Melteria.Masterdata.LocalEventArgs;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
+using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;
 using Melteria.Masterdata.Extensions;
 using Melteria.Masterdata.Localization;
 using Volo.Abp.Guids;
-using Volo.Abp.ObjectExtending.Modularity;
 
 namespace Melteria.Masterdata.Service;
 
-public class ServiceManager : DomainService
+public class ServiceManager : DomainService, IServiceManager
 {
     private readonly IServiceRepository ServiceRepository;
     private IStringLocalizer<MasterdataResource> Localizer;
@@ -54,7 +54,7 @@ public class ServiceManager : DomainService
         // Matches the name case-insensitively and takes the first hit, so names differing only in
         // case resolve to whichever row comes first. A miss returns a failed result rather than
         // throwing.
-        var service = await (await ServiceRepository.GetQueryableAsync()).Where(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase)).FirstOrDefaultAsync();
+        var service = await (await ServiceRepository.GetQueryableAsync()).Where(x => x.Name.ToLower() == name.ToLower()).FirstOrDefaultAsync();
         if (service is null)
             return Result.Fail(Localizer["ErrorCode:Masterdata:411", "Service", name]);
         else
