@@ -7,7 +7,6 @@ using Volo.Abp.EventBus.Local;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Volo.Abp.MultiTenancy;
-using Volo.Abp.Domain.Entities.Events;
 using Volo.Abp.Domain.Repositories;
 using Melteria.Masterdata.Extensions;
 using Volo.Abp.Users;

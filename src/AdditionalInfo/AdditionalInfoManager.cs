@@ -3,7 +3,6 @@ using Melteria.Masterdata.Args.AdditionalInfo;
 using Melteria.Masterdata.Extensions;
 using Melteria.Masterdata.LocalEventArgs.AdditionalInfo;
 using Melteria.Masterdata.Localization;
-using Melteria.Shared.Domain.Shared.Utility.ResultBase;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using System;
@@ -21,7 +20,7 @@ namespace Melteria.Masterdata.AdditionalInfo;
 /// Domain service for extra information fields; every public method but DeleteManyAsync wraps its
 /// outcome in a FluentResults result instead of throwing for the duplicate-value case.
 /// </summary>
-public class AdditionalInfoManager : DomainService
+public class AdditionalInfoManager : DomainService, IAdditionalInfoManager
 {
     private readonly IRepository<AdditionalInfoEntity, Guid> AdditionalInfoRepository;
     private IStringLocalizer<MasterdataResource> Localizer;

@@ -1,5 +1,4 @@
 using Melteria.Masterdata.Enums;
-using Melteria.Shared.Domain.Shared.Utility.ModelExtensions;
 using System;
 using System.Collections.Generic;
 using Volo.Abp.Domain.Values;

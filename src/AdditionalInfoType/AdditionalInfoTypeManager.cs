@@ -15,7 +15,7 @@ namespace Melteria.Masterdata.AdditionalInfoType
     /// Domain service for additional-info types: keeps names unique and filters types by the entity
     /// type they apply to.
     /// </summary>
-    public class AdditionalInfoTypeManager : DomainService
+    public class AdditionalInfoTypeManager : DomainService, IAdditionalInfoTypeManager
     {
         private readonly IRepository<AdditionalInfoTypeEntity, Guid>
             AdditionalInfoTypeRepository;

@@ -1,5 +1,4 @@
 using Melteria.Masterdata.Args.CrossTenentProvider;
-using Melteria.Masterdata.Errors;
 using System;
 using Volo.Abp.Domain.Entities.Auditing;
 using Volo.Abp.MultiTenancy;

@@ -1,6 +1,5 @@
 using FluentResults;
 using Melteria.Masterdata.Args.CrossTenentProvider;
-using Melteria.Masterdata.Errors;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.LocalEventArgs;
 using Microsoft.Extensions.Localization;
@@ -11,7 +10,6 @@ using System.Threading.Tasks;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;
 using Volo.Abp.EventBus.Local;
-using Volo.Abp.Linq;
 using Volo.Abp.Users;
 using Melteria.Masterdata.Extensions;
 

@@ -36,10 +36,9 @@ public class RequestTypeManager : DomainService, IRequestTypeManager
     }
     public async Task<IQueryable<RequestTypeHandlerEntity>> CreateFilteredQueryAsync(RequestTypeCreateFilteredQueryArgs args)
     {
-        // The handler type filter is always applied; status and handler id narrow the query only
-        // when supplied, so null means "any".
+        // The handler type filter is always applied; handler id narrows the query only when
+        // supplied, so null means "any".
         return (await Repository.GetQueryableAsync()).Where(a => a.RequestHandlerType == args.RequestHandlerType)
-            .WhereIf(args.Status != null, a => a.Status == args.Status)
             .WhereIf(args.HandlerId != null, a => a.requestHandlerValueObject.Any(y => y.HandlerId == args.HandlerId));
 
     }
