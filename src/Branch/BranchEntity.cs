@@ -50,12 +50,13 @@ public class BranchEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant
     }
 
     /// <summary>
-    /// Collections start empty; the manager fills working times, extra info and router addresses in
-    /// later steps. Args.DefaultCoverage being null leaves the branch with no coverage.
+    /// The router addresses come from args; the other collections start empty and the manager fills
+    /// working times and extra info in later steps. Args.DefaultCoverage being null leaves the branch
+    /// with no coverage.
     /// </summary>
     public static BranchEntity Create(CreateBranchArgs args)
     {
-        return new BranchEntity(args.Id)
+        var entity = new BranchEntity(args.Id)
         {
             Code = args.Code,
             Name = args.Name,
@@ -76,6 +77,9 @@ public class BranchEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant
                         args.DefaultCoverage.CoveragePlanName)
                 : null
         };
+        entity.AddPacsRouterLocalIPs(args.PacsRouterLocalIP.Select(x => BranchPacsRouterLocalIPValueObject.Create(args.Id, args.Code, x)).ToList());
+        entity.AddPacsRouterRealIPs(args.PacsRouterRealIP.Select(x => BranchPacsRouterRealIPValueObject.Create(args.Id, args.Code, x)).ToList());
+        return entity;
     }
 
     /// <summary>

@@ -11,6 +11,7 @@ using Melteria.Masterdata.Extensions;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.LocalEventArgs;
 using Volo.Abp;
+using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;
 using Volo.Abp.EventBus.Distributed;
 using Volo.Abp.EventBus.Local;
