@@ -4,8 +4,6 @@ using Melteria.Masterdata.Enums;
 using Melteria.Masterdata.Extensions;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.LocalEventArgs.MainPriceList;
-using Melteria.Shared;
-using Melteria.Shared.Domain.Shared.Extensions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
@@ -21,7 +19,7 @@ using Volo.Abp.Users;
 
 namespace Melteria.Masterdata.MainPriceList;
 
-public class MainPriceListManager : DomainService
+public class MainPriceListManager : DomainService, IMainPriceListManager
 {
     private readonly IRepository<MainPriceListEntity, Guid> MainPriceListRepository;
     private readonly ILocalEventBus LocalEventBus;

@@ -12,6 +12,7 @@ using Melteria.Masterdata.Localization;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
+using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;
 using Volo.Abp.EventBus.Local;
 using Volo.Abp.Users;
@@ -22,7 +23,7 @@ namespace Melteria.Masterdata.MainPriceListService
     /// Domain service for the services on a main price list. Each change also publishes an
     /// audit-log event and, for most changes, a specific local event.
     /// </summary>
-    public class MainPriceListServiceManager : DomainService
+    public class MainPriceListServiceManager : DomainService, IMainPriceListServiceManager
     {
         private readonly IMainPriceListServiceRepository MainPriceListServiceRepository;
         private readonly ILocalEventBus LocalEventBus;
@@ -122,9 +123,9 @@ namespace Melteria.Masterdata.MainPriceListService
 
         #region Update Operations
         /// <summary>
-        /// Old values for the audit entries are read from the entity when each entry is built. Each
-        /// entry must therefore be published before its setter runs, or the old and new values
-        /// would be the same.
+        /// Old values for the audit entries are read from the entity when each entry is built. Every
+        /// entry must therefore be published before any setter runs, or its old values would
+        /// already be the new ones.
         /// </summary>
         public async Task<Result<MainPriceListServiceEntity>> UpdateAsync(Guid id, decimal newPrice, decimal newDeposit, decimal newReferencePrice)
         {
@@ -143,7 +144,6 @@ namespace Melteria.Masterdata.MainPriceListService
                            MainPriceListLogActionEnum.PriceChanged,
                            mainPriceListService: entity,
                            serviceUpdatedPrice: newPrice);
-                entity.UpdatePrice(newPrice);
             }
 
             if (entity.Deposit != newDeposit)
@@ -153,7 +153,6 @@ namespace Melteria.Masterdata.MainPriceListService
                            MainPriceListLogActionEnum.DepositChanged,
                            mainPriceListService: entity,
                            newDeposit: newDeposit);
-                entity.SetDeposit(newDeposit);
             }
 
             if (entity.ServiceReferencePrice != newReferencePrice)
@@ -163,8 +162,11 @@ namespace Melteria.Masterdata.MainPriceListService
                         MainPriceListLogActionEnum.ReferencePriceChanged,
                         mainPriceListService: entity,
                         newReferencePrice: newReferencePrice);
-                entity.SetReferencePrice(newReferencePrice);
             }
+
+            entity.UpdatePrice(newPrice);
+            entity.SetDeposit(newDeposit);
+            entity.SetReferencePrice(newReferencePrice);
 
             // The entity is saved and the updated event is published even when none of the three
             // values differ. In that case no audit entry is written.
@@ -273,7 +275,7 @@ namespace Melteria.Masterdata.MainPriceListService
         {
             // The entity is loaded before deleting so that its list, service and prices can still
             // be used for the events afterwards.
-            var entity = await MainPriceListServiceRepository.GetAsync(id);
+            var entity = await MainPriceListServiceRepository.FirstOrDefaultAsync(x => x.Id == id);
             if (entity == null)
                 return Result.Fail(Localizer["ErrorCode:Masterdata:411", "Main Price List Service", id]);
 
@@ -295,7 +297,9 @@ namespace Melteria.Masterdata.MainPriceListService
             // still returned.
             if (entities.Any())
             {
-                var serviceData = entities.Select(x => x.Service).First();
+                // Each list's row is read before the delete, so its removal audit carries the
+                // row's service data and prices.
+                var rows = entities.ToList();
 
                 // The price list IDs are materialised before the delete. The query is deferred and
                 // would match nothing once the rows are gone.
@@ -306,7 +310,7 @@ namespace Melteria.Masterdata.MainPriceListService
                 foreach (var mainPriceListId in mainPriceListIds)
                 {
                     await MainPriceListServiceActionDoneLocalEventAsync(mainPriceListId,
-                        MainPriceListLogActionEnum.ServiceRemoved, entities.FirstOrDefault());
+                        MainPriceListLogActionEnum.ServiceRemoved, rows.First(x => x.MainPriceList.Id == mainPriceListId));
 
                     await MainPriceListServiceRemovedLocalEventAsync(serviceId, mainPriceListId);
                 }
