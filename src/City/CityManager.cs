@@ -2,13 +2,13 @@ using FluentResults;
 using Melteria.Masterdata.Extensions;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.LocalEventArgs;
-using Melteria.Shared.Domain.Provider.City;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;
 using Volo.Abp.EventBus.Local;
 using Volo.Abp.Users;
@@ -19,7 +19,7 @@ namespace Melteria.Masterdata.City;
 /// Domain service for cities: lookups by state or country, creation and renaming with a per-country
 /// name uniqueness check, and a local event after each update.
 /// </summary>
-public class CityManager : DomainService
+public class CityManager : DomainService, ICityManager
 {
     private readonly ICityRepository CityRepository;
     private readonly ILocalEventBus LocalEventBus;
@@ -134,7 +134,7 @@ public class CityManager : DomainService
     {
         await this.LocalEventBus.PublishAsync(new CityUpdatedLocalEto
         {
-            TenantId = entity.TenantId!.Value,
+            TenantId = entity.TenantId ?? Guid.Empty,
             CityId = entity.Id,
             CityName = entity.CityName,
             StateId = entity.State!.StateId,

@@ -18,7 +18,7 @@ public class CountryManager(
     IRepository<CountryEntity, Guid> countryRepository,
     ILocalEventBus localEventBus,
     ICurrentUser currentUser,
-    IStringLocalizer<MasterdataResource> localizer) : DomainService
+    IStringLocalizer<MasterdataResource> localizer) : DomainService, ICountryManager
 {
     private readonly IRepository<CountryEntity, Guid> CountryRepository = countryRepository;
     private readonly ILocalEventBus LocalEventBus = localEventBus;

@@ -1,6 +1,5 @@
 using FluentResults;
 using Melteria.Masterdata.Args.Currency;
-using Melteria.Masterdata.Errors;
 using Melteria.Masterdata.Extensions;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.LocalEventArgs;
@@ -12,7 +11,6 @@ using System.Threading.Tasks;
 using Volo.Abp.Domain.Services;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.EventBus.Local;
-using Volo.Abp.Linq;
 using Volo.Abp.Users;
 
 namespace Melteria.Masterdata.Currency;

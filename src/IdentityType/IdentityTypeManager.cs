@@ -3,7 +3,6 @@ using Melteria.Masterdata.LocalEventArgs;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.Extensions;
 using Melteria.Masterdata.Args.IdentityType;
-using Melteria.Shared.Extensions;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Volo.Abp.Domain.Services;
@@ -17,7 +16,7 @@ namespace Melteria.Masterdata.IdentityType;
 /// Domain rules for identity types. Failures come back as a failed Result rather than an exception,
 /// except where the repository itself throws.
 /// </summary>
-public class IdentityTypeManager : DomainService
+public class IdentityTypeManager : DomainService, IIdentityTypeManager
 {
     private readonly IRepository<IdentityTypeEntity, Guid> IdentityTypeRepository;
     private readonly ILocalEventBus LocalEventBus;

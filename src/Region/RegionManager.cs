@@ -19,7 +19,7 @@ namespace Melteria.Masterdata.Region;
 /// Keeps region names unique per city and publishes a local event whenever a region's stored data
 /// changes.
 /// </summary>
-public class RegionManager : DomainService
+public class RegionManager : DomainService, IRegionManager
 {
     private readonly IRegionRepository RegionRepository;
     private readonly ILocalEventBus LocalEventBus;

@@ -15,7 +15,7 @@ using Volo.Abp.Users;
 
 namespace Melteria.Masterdata.State;
 
-public class StateManager : DomainService
+public class StateManager : DomainService, IStateManager
 {
     private readonly IStateRepository StateRepository;
     private readonly ILocalEventBus LocalEventBus;
@@ -139,14 +139,13 @@ public class StateManager : DomainService
 
 
     /// <summary>
-    /// TenantId is read from the entity and forced with Value, so a state with no tenant throws
-    /// here.
+    /// TenantId is read from the entity; a state with no tenant publishes Guid.Empty.
     /// </summary>
     private async Task PublishStateUpdatedEvent(StateEntity entity)
     {
         await LocalEventBus.PublishAsync(new LocalEventArgs.StateUpdatedLocalEto()
         {
-            TenantId = entity.TenantId!.Value,
+            TenantId = entity.TenantId ?? Guid.Empty,
             StateId = entity.Id,
             StateName = entity.StateName!,
             CountryId = entity.Country!.CountryId,
