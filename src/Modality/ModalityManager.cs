@@ -20,7 +20,7 @@ namespace Melteria.Masterdata.Modality
     public class ModalityManager(
         IModalityRepository modalityRepository, IStringLocalizer<Localization.MasterdataResource> localizer,
         ICurrentUser currentUser, ILocalEventBus localEventBus)
-        : DomainService
+        : DomainService, IModalityManager
     {
         private readonly IModalityRepository ModalityRepository = modalityRepository;
 
@@ -130,7 +130,7 @@ namespace Melteria.Masterdata.Modality
                 return Result.Fail(localizer["ErrorCode:Masterdata:410", "Modality", $"name '{entity.Name}'"]);
             }
 
-            if (await IsModalityCommonNameExists(entity.CommonName))
+            if (entity.CommonName != null && await IsModalityCommonNameExists(entity.CommonName))
             {
                 return Result.Fail(localizer["ErrorCode:Masterdata:410", "Modality", $"common name'{entity.CommonName}'"]);
             }

@@ -1,11 +1,10 @@
-using Melteria.Shared.Domain.Shared;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;
 using FluentResults;
 
 namespace Melteria.Masterdata.ModalityGroup
 {
-    public class ModalityGroupManager : DomainService
+    public class ModalityGroupManager : DomainService, IModalityGroupManager
     {
 
 

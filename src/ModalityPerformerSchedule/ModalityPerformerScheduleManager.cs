@@ -37,6 +37,11 @@ public class ModalityPerformerScheduleManager : DomainService
 
     public async Task<Result<ModalityPerformerScheduleEntity>> UpdateAsync(ModalityPerformerScheduleEntity entity, UpdateModalityPerformerScheduleArgs args)
     {
+        // Checked on the merged values before any change, excluding the entity itself so an
+        // unchanged update does not fail; a rejected update leaves the entity untouched.
+        if (await IsDuplicate(entity.ModalityId, args.PerformingPhysicianId ?? entity.PerformingPhysicianId, args.Day ?? entity.Day, args.Start ?? entity.Start, entity.Id))
+            return Result.Fail(Localizer["ErrorCode:Masterdata:410", "PerformerSchedule", $"day '{args.Day ?? entity.Day}'"]);
+
         // Each null arg keeps the current value; ModalityId cannot be changed here.
         entity.PerformingPhysicianId = args.PerformingPhysicianId ?? entity.PerformingPhysicianId;
         entity.PerformerName = args.PerformerName ?? entity.PerformerName;
@@ -44,11 +49,6 @@ public class ModalityPerformerScheduleManager : DomainService
         entity.Start = args.Start ?? entity.Start;
         entity.End = args.End ?? entity.End;
         entity.MaxCapacityPerDay = args.MaxCapacityPerDay ?? entity.MaxCapacityPerDay;
-
-        // Checked after the merge on the resulting values, excluding the entity itself so an
-        // unchanged update does not fail.
-        if (await IsDuplicate(entity.ModalityId, entity.PerformingPhysicianId, entity.Day, entity.Start, entity.Id))
-            return Result.Fail(Localizer["ErrorCode:Masterdata:410", "PerformerSchedule", $"day '{entity.Day}'"]);
 
         return Result.Ok(await Repository.UpdateAsync(entity));
     }

@@ -37,6 +37,11 @@ public class ModalityProcedureScheduleManager : DomainService
 
     public async Task<Result<ModalityProcedureScheduleEntity>> UpdateAsync(ModalityProcedureScheduleEntity entity, UpdateModalityProcedureScheduleArgs args)
     {
+        // Checked on the merged values before any change, excluding the entity itself so an
+        // unchanged update does not fail; a rejected update leaves the entity untouched.
+        if (await IsDuplicate(entity.ModalityId, args.ServiceId ?? entity.ServiceId, args.Day ?? entity.Day, args.Start ?? entity.Start, entity.Id))
+            return Result.Fail(Localizer["ErrorCode:Masterdata:410", "ProcedureSchedule", $"day '{args.Day ?? entity.Day}'"]);
+
         // Null args keep the current value, so a partial update changes only the fields supplied.
         entity.ServiceId = args.ServiceId ?? entity.ServiceId;
         entity.ServiceName = args.ServiceName ?? entity.ServiceName;
@@ -44,11 +49,6 @@ public class ModalityProcedureScheduleManager : DomainService
         entity.Start = args.Start ?? entity.Start;
         entity.End = args.End ?? entity.End;
         entity.MaxCapacityPerHour = args.MaxCapacityPerHour ?? entity.MaxCapacityPerHour;
-
-        // Runs after merging so the check sees the final values; excluding this entity's own Id
-        // stops it clashing with itself.
-        if (await IsDuplicate(entity.ModalityId, entity.ServiceId, entity.Day, entity.Start, entity.Id))
-            return Result.Fail(Localizer["ErrorCode:Masterdata:410", "ProcedureSchedule", $"day '{entity.Day}'"]);
 
         return Result.Ok(await Repository.UpdateAsync(entity));
     }
