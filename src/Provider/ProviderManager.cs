@@ -5,7 +5,6 @@ using Melteria.Masterdata.Args.Provider;
 using Melteria.Masterdata.Enums;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.LocalEventArgs;
-using Melteria.Shared.Domain.Shared.Enums;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
@@ -143,8 +142,6 @@ public class ProviderManager : DomainService
 
     public async Task DeleteAsync(ProviderEntity entity)
     {
-        await ProviderRepository.DeleteAsync(entity);
-
         CreateProviderLogArgs args = new CreateProviderLogArgs
         {
             CreatorId = CurrentUser.Id ?? Guid.Empty,
@@ -159,6 +156,8 @@ public class ProviderManager : DomainService
         };
         var createLog = ProviderLogValueObject.Create(args);
         entity.AddProviderLog(createLog);
+
+        await ProviderRepository.DeleteAsync(entity);
 
         await PublishProviderDeletedLocalEvent(entity.Id);
     }
@@ -217,7 +216,7 @@ public class ProviderManager : DomainService
         {
             CreatorId = CurrentUser.Id ?? Guid.Empty,
             CreatorName = CurrentUser.UserName ?? string.Empty,
-            LogType = LogTypeEnum.Activate,
+            LogType = LogTypeEnum.Update,
             CreationTime = DateTime.UtcNow,
             ProviderId = entity.Id,
             ProviderCode = entity.Code,

@@ -1,0 +1,6 @@
+namespace Melteria.Masterdata.Enums;
+
+public enum PaymentTypeEnum : byte
+{
+    PerStudy = 1
+}
