@@ -19,7 +19,7 @@ using Volo.Abp.Users;
 
 namespace Melteria.Masterdata.CoveragePlan;
 
-public class CoveragePlanManager : DomainService
+public class CoveragePlanManager : DomainService, ICoveragePlanManager
 {
     private readonly ICoveragePlanRepository Repository;
     private readonly ILocalEventBus LocalEventBus;
@@ -354,7 +354,7 @@ public class CoveragePlanManager : DomainService
     {
         // Selects only this provider's plans that inherit the provider's required documents. Plans
         // with inheritance switched off are left alone.
-        var coveragePlans = (await Repository.GetQueryableAsync()).AsNoTracking()
+        var coveragePlans = (await Repository.GetQueryableAsync())
             .Where(x => x.InsuranceProvider.InsuranceProviderId == providerId && x.InheritProviderRequiredDocument == true).ToList();
         if (coveragePlans != null)
         {
@@ -371,6 +371,7 @@ public class CoveragePlanManager : DomainService
                 entity.RemoveCoveragePlanDocuments();
                 entity.AddCoveragePlanDocuments(documents);
             }
+            await Repository.UpdateManyAsync(coveragePlans);
         }
 
         return Result.Ok();

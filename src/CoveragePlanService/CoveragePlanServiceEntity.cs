@@ -1,5 +1,4 @@
 using Melteria.Masterdata.Args.CoveragePlanService;
-using Melteria.Masterdata.Errors;
 using Melteria.Masterdata.Localization;
 using Microsoft.Extensions.Localization;
 using System;

@@ -4,7 +4,6 @@ using Volo.Abp.Domain.Services;
 using Volo.Abp.EventBus.Local;
 using FluentResults;
 using Volo.Abp.Users;
-using Melteria.Masterdata.Entities;
 using Melteria.Masterdata.Localization;
 using Melteria.Masterdata.Args.CoveragePlanService;
 using Melteria.Masterdata.LocalEventArgs.CoveragePlanService;

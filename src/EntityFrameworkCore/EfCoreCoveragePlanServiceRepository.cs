@@ -1,0 +1,103 @@
+using Melteria.Masterdata.Args.CoveragePlanService;
+using Melteria.Masterdata.CoveragePlanService;
+using Microsoft.EntityFrameworkCore;
+using Volo.Abp.Domain.Repositories.EntityFrameworkCore;
+
+namespace Melteria.Masterdata.EntityFrameworkCore;
+
+public class EfCoreCoveragePlanServiceRepository(MasterdataDbContext dbContext)
+    : EfCoreRepository<MasterdataDbContext, CoveragePlanServiceEntity, Guid>(dbContext), ICoveragePlanServiceRepository
+{
+    /// <summary>An empty or null serviceIds does not narrow; code matches the service's code or the provider's.</summary>
+    public Task<IQueryable<CoveragePlanServiceEntity>> CreateServicesFilteredQueryAsync(Guid coveragePlanId, List<Guid> serviceIds,
+        string? serviceName = null, bool? lockSynchronization = default, string? code = null)
+    {
+        var query = DbContext.Set<CoveragePlanServiceEntity>().Where(x => x.CoveragePlan.Id == coveragePlanId)
+            .WhereIf(serviceIds != null && serviceIds.Count > 0, x => serviceIds!.Contains(x.Service.Id))
+            .WhereIf(!string.IsNullOrWhiteSpace(serviceName), x => x.Service.Name!.Contains(serviceName!))
+            .WhereIf(lockSynchronization.HasValue, x => x.LockSynchronization == lockSynchronization)
+            .WhereIf(!string.IsNullOrWhiteSpace(code), x => x.Service.Code == code || x.ProviderServiceCode == code);
+        return Task.FromResult(query);
+    }
+
+    public async Task ServicesUpdateAsync(CreateUpdateCoveragePlanServiceValueObjectArgs args)
+    {
+        foreach (var row in await DbContext.Set<CoveragePlanServiceEntity>().Where(x => x.Service.Id == args.ServiceId).ToListAsync())
+        {
+            row.Service = CoveragePlanServiceValueObject.Create(args);
+        }
+        await DbContext.SaveChangesAsync();
+    }
+
+    public async Task MainPriceListUpdateAsync(Guid priceListId, string priceListCode, string priceListName)
+    {
+        foreach (var row in await DbContext.Set<CoveragePlanServiceEntity>().Where(x => x.MainPriceList.Id == priceListId).ToListAsync())
+        {
+            row.MainPriceList.Code = priceListCode;
+            row.MainPriceList.Name = priceListName;
+        }
+        await DbContext.SaveChangesAsync();
+    }
+
+    public async Task CoveragePlanUpdateAsync(CreateUpdateCoveragePlanValueObjectArgs args)
+    {
+        foreach (var row in await DbContext.Set<CoveragePlanServiceEntity>().Where(x => x.CoveragePlan.Id == args.Id).ToListAsync())
+        {
+            row.CoveragePlan = CoveragePlanValueObject.Create(args);
+        }
+        await DbContext.SaveChangesAsync();
+    }
+
+    public Task DeleteCoveragePlanPriceListServiceAsync(Guid priceListId, Guid serviceId)
+        => DeleteAsync(x => x.MainPriceList.Id == priceListId && x.Service.Id == serviceId);
+
+    /// <summary>Rows whose id is stored are updated, the others inserted.</summary>
+    public async Task BulkInsertOrUpdateAsync(List<CoveragePlanServiceEntity> entities)
+    {
+        var ids = entities.Select(x => x.Id).ToList();
+        var stored = await DbContext.Set<CoveragePlanServiceEntity>().IgnoreQueryFilters().Where(x => ids.Contains(x.Id)).Select(x => x.Id).ToListAsync();
+        foreach (var entity in entities.Where(x => DbContext.Entry(x).State == EntityState.Detached))
+        {
+            if (stored.Contains(entity.Id)) DbContext.Update(entity); else DbContext.Add(entity);
+        }
+        await DbContext.SaveChangesAsync();
+    }
+
+    public async Task BulkInsertAsync(List<CoveragePlanServiceEntity> entities)
+    {
+        DbContext.AddRange(entities);
+        await DbContext.SaveChangesAsync();
+    }
+
+    public async Task BulkUpdateAsync(List<CoveragePlanServiceEntity> entities)
+    {
+        DbContext.UpdateRange(entities.Where(x => DbContext.Entry(x).State == EntityState.Detached));
+        await DbContext.SaveChangesAsync();
+    }
+
+    /// <summary>Removes the rows for real, so the same ids can be inserted again.</summary>
+    public async Task BulkDeleteAsync(List<CoveragePlanServiceEntity> entities)
+    {
+        DbContext.RemoveRange(entities);
+        await DbContext.SaveChangesAsync();
+    }
+
+    /// <summary>Overwrites the given rows' values with the stored ones.</summary>
+    public async Task BulkReadAsync(List<CoveragePlanServiceEntity> entities)
+    {
+        foreach (var entity in entities)
+        {
+            await DbContext.Entry(entity).ReloadAsync();
+        }
+    }
+
+    /// <summary>enableSync unlocks the rows' synchronization; false locks it.</summary>
+    public async Task UpdateCoveragePlanSyncAsync(List<Guid> ids, bool enableSync)
+    {
+        foreach (var row in await DbContext.Set<CoveragePlanServiceEntity>().Where(x => ids.Contains(x.Id)).ToListAsync())
+        {
+            row.LockSynchronization = !enableSync;
+        }
+        await DbContext.SaveChangesAsync();
+    }
+}
