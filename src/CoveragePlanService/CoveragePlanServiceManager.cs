@@ -307,7 +307,7 @@ public class CoveragePlanServiceManager : DomainService
 
     /// <summary>
     /// Applies raisePercentage to every unlocked service priced from the given main price list. The
-    /// price list's own percentage is then applied on top, so the two compound. For example, 100
+    /// stored price already carries the price list's own percentage, so the two compound. For example, 100
     /// raised by 10 gives 110; with a list increase of 5 the result is 115.5.
     /// </summary>
     public async Task<Result> RaiseMainPriceListServicesPriceAsync(Guid priceListId, decimal raisePercentage)
@@ -565,10 +565,11 @@ public class CoveragePlanServiceManager : DomainService
 
         var newServicePrice = GetUpdatedServicePrice(coveragePlanService.ServicePrice, raisePercentage, discountPercentage);
 
-        // Deposit is not recalculated here, unlike in the overload that also takes a deposit.
+        // Deposit is not recalculated here, unlike in the overload that also takes a deposit. The
+        // stored price already includes the list's percentage, so it is not applied again.
         var (patientPrice, insuranceCoveragePrice, finalPrice) = CalculateNewServicePrices(
             newServicePrice,
-            coveragePlanService.MainPriceList.Percentage,
+            0,
             coveragePlanService.MainPriceList.CoveragePercentage,
             coveragePlanService.MainPriceList.IsIncrease,
             0);
