@@ -1,5 +1,6 @@
 using Melteria.Masterdata.EntityFrameworkCore;
 using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Volo.Abp;
 using Volo.Abp.EventBus;
@@ -49,9 +50,13 @@ public abstract class MasterdataTestBase : IDisposable
         var connectionString = $"Data Source=test-{Guid.NewGuid():N};Mode=Memory;Cache=Shared";
         keepAlive = new SqliteConnection(connectionString);
         keepAlive.Open();
-        application = AbpApplicationFactory.Create<MasterdataTestModule>(options =>
-            options.Configuration.CommandLineArgs =
-                ["--Abp:Telemetry:IsEnabled=false", $"--ConnectionStrings:Masterdata={connectionString}"]);
+        // An in-memory configuration: ABP's default one watches files, one watcher per application.
+        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?>
+        {
+            ["Abp:Telemetry:IsEnabled"] = "false",
+            ["ConnectionStrings:Masterdata"] = connectionString
+        }).Build();
+        application = AbpApplicationFactory.Create<MasterdataTestModule>(options => options.Services.ReplaceConfiguration(configuration));
         application.Initialize();
         scope = application.ServiceProvider.CreateScope();
         GetRequiredService<MasterdataDbContext>().Database.EnsureCreated();
