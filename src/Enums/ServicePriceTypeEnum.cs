@@ -1,8 +1,10 @@
 namespace Melteria.Masterdata.Enums;
 
 /// <summary>
-/// The kind of a service price. The code names no member, so none is declared here.
+/// The kind of a service price; the seeder fills its lookup from these byte values.
 /// </summary>
 public enum ServicePriceTypeEnum : byte
 {
+    Fixed = 1,
+    Percentage = 2
 }

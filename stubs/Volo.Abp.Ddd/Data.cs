@@ -1,4 +1,7 @@
 // Stands in for the unserved ABP package Volo.Abp.Data (extra properties and data seeding).
+using Volo.Abp.DependencyInjection;
+using Volo.Abp.MultiTenancy;
+
 namespace Volo.Abp.Data;
 
 public class ExtraPropertyDictionary : Dictionary<string, object?>
@@ -33,4 +36,24 @@ public class DataSeedContext
 public interface IDataSeedContributor
 {
     Task SeedAsync(DataSeedContext context);
+}
+
+public interface IDataSeeder
+{
+    Task SeedAsync(DataSeedContext context);
+}
+
+/// <summary>Runs every registered contributor in the tenant of the context.</summary>
+public class DataSeeder(IEnumerable<IDataSeedContributor> contributors, ICurrentTenant currentTenant) : IDataSeeder, ITransientDependency
+{
+    public async Task SeedAsync(DataSeedContext context)
+    {
+        using (currentTenant.Change(context.TenantId))
+        {
+            foreach (var contributor in contributors)
+            {
+                await contributor.SeedAsync(context);
+            }
+        }
+    }
 }

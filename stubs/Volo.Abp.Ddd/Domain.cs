@@ -2,6 +2,7 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
+using Volo.Abp.Data;
 using Volo.Abp.DependencyInjection;
 using Volo.Abp.Domain.Services;
 using Volo.Abp.Guids;
@@ -31,6 +32,9 @@ namespace Volo.Abp.Domain.Services
 
 namespace Volo.Abp.Domain
 {
+    /// <summary>
+    /// Registers the data seed contributors as such, and hands domain services their container.
+    /// </summary>
     public class AbpDddDomainModule : AbpModule
     {
         public override void PostConfigureServices(ServiceConfigurationContext context)
@@ -40,6 +44,10 @@ namespace Volo.Abp.Domain
             {
                 var descriptor = services[i];
                 var type = descriptor.IsKeyedService ? null : descriptor.ImplementationType;
+                if (type != null && typeof(IDataSeedContributor).IsAssignableFrom(type) && descriptor.ServiceType == type)
+                {
+                    services.AddTransient(typeof(IDataSeedContributor), type);
+                }
                 if (type == null || type.IsAbstract || !typeof(DomainService).IsAssignableFrom(type))
                 {
                     continue;
