@@ -27,7 +27,7 @@ public class TitleTests : MasterdataTestBase
         Assert.Equal(" Dr. ", Assert.Single((await Manager.CreateFilteredQuery(" dr")).Value).Name);
         Assert.Equal(2, (await Manager.CreateFilteredQuery(" ")).Value.Count());
         Assert.Equal(2, (await Manager.GetQueryableAsync()).Value.Count());
-        Assert.Equal(created.Value.Id, Assert.Single(Events.Of<TitleCreatedLocalEto>().Where(e => e.TitleName == " Dr. ")).TitleId);
+        Assert.Equal(created.Value.Id, Assert.Single(Events.Of<TitleCreatedLocalEto>(), e => e.TitleName == " Dr. ").TitleId);
     }
 
     [Fact]
