@@ -6,7 +6,7 @@ using Volo.Abp.Domain.Repositories.EntityFrameworkCore;
 namespace Melteria.Masterdata.EntityFrameworkCore;
 
 public class EfCoreCoveragePlanRepository(MasterdataDbContext dbContext)
-    : EfCoreRepository<MasterdataDbContext, CoveragePlanEntity, Guid>(dbContext), ICoveragePlanRepository
+    : EfCoreBulkRepository<CoveragePlanEntity>(dbContext), ICoveragePlanRepository
 {
     /// <summary>A null active keeps each copy's flag.</summary>
     public async Task UpdateCoveragePlanBranchValueObject(Guid branchId, string branchCode, string branchName, bool? active)
@@ -66,18 +66,6 @@ public class EfCoreCoveragePlanRepository(MasterdataDbContext dbContext)
     }
 
     public Task DeleteManyAsync(List<Guid> ids) => base.DeleteManyAsync(ids);
-
-    /// <summary>Plans whose id is stored are updated, the others inserted.</summary>
-    public async Task BulkInsertOrUpdateAsync(List<CoveragePlanEntity> entities)
-    {
-        var ids = entities.Select(x => x.Id).ToList();
-        var stored = await DbContext.Set<CoveragePlanEntity>().IgnoreQueryFilters().Where(x => ids.Contains(x.Id)).Select(x => x.Id).ToListAsync();
-        foreach (var entity in entities.Where(x => DbContext.Entry(x).State == EntityState.Detached))
-        {
-            if (stored.Contains(entity.Id)) DbContext.Update(entity); else DbContext.Add(entity);
-        }
-        await DbContext.SaveChangesAsync();
-    }
 
     /// <summary>enableSync unlocks the plans' synchronization; false locks it.</summary>
     public async Task UpdateCoveragePlanSyncAsync(List<Guid> ids, bool enableSync)

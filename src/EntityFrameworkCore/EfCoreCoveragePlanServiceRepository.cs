@@ -6,7 +6,7 @@ using Volo.Abp.Domain.Repositories.EntityFrameworkCore;
 namespace Melteria.Masterdata.EntityFrameworkCore;
 
 public class EfCoreCoveragePlanServiceRepository(MasterdataDbContext dbContext)
-    : EfCoreRepository<MasterdataDbContext, CoveragePlanServiceEntity, Guid>(dbContext), ICoveragePlanServiceRepository
+    : EfCoreBulkRepository<CoveragePlanServiceEntity>(dbContext), ICoveragePlanServiceRepository
 {
     /// <summary>An empty or null serviceIds does not narrow; code matches the service's code or the provider's.</summary>
     public Task<IQueryable<CoveragePlanServiceEntity>> CreateServicesFilteredQueryAsync(Guid coveragePlanId, List<Guid> serviceIds,
@@ -50,37 +50,6 @@ public class EfCoreCoveragePlanServiceRepository(MasterdataDbContext dbContext)
 
     public Task DeleteCoveragePlanPriceListServiceAsync(Guid priceListId, Guid serviceId)
         => DeleteAsync(x => x.MainPriceList.Id == priceListId && x.Service.Id == serviceId);
-
-    /// <summary>Rows whose id is stored are updated, the others inserted.</summary>
-    public async Task BulkInsertOrUpdateAsync(List<CoveragePlanServiceEntity> entities)
-    {
-        var ids = entities.Select(x => x.Id).ToList();
-        var stored = await DbContext.Set<CoveragePlanServiceEntity>().IgnoreQueryFilters().Where(x => ids.Contains(x.Id)).Select(x => x.Id).ToListAsync();
-        foreach (var entity in entities.Where(x => DbContext.Entry(x).State == EntityState.Detached))
-        {
-            if (stored.Contains(entity.Id)) DbContext.Update(entity); else DbContext.Add(entity);
-        }
-        await DbContext.SaveChangesAsync();
-    }
-
-    public async Task BulkInsertAsync(List<CoveragePlanServiceEntity> entities)
-    {
-        DbContext.AddRange(entities);
-        await DbContext.SaveChangesAsync();
-    }
-
-    public async Task BulkUpdateAsync(List<CoveragePlanServiceEntity> entities)
-    {
-        DbContext.UpdateRange(entities.Where(x => DbContext.Entry(x).State == EntityState.Detached));
-        await DbContext.SaveChangesAsync();
-    }
-
-    /// <summary>Removes the rows for real, so the same ids can be inserted again.</summary>
-    public async Task BulkDeleteAsync(List<CoveragePlanServiceEntity> entities)
-    {
-        DbContext.RemoveRange(entities);
-        await DbContext.SaveChangesAsync();
-    }
 
     /// <summary>Overwrites the given rows' values with the stored ones.</summary>
     public async Task BulkReadAsync(List<CoveragePlanServiceEntity> entities)

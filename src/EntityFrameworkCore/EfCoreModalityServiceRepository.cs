@@ -6,7 +6,7 @@ using Volo.Abp.Domain.Repositories.EntityFrameworkCore;
 namespace Melteria.Masterdata.EntityFrameworkCore;
 
 public class EfCoreModalityServiceRepository(MasterdataDbContext dbContext)
-    : EfCoreRepository<MasterdataDbContext, ModalityServiceEntity, Guid>(dbContext), IModalityServiceRepository
+    : EfCoreBulkRepository<ModalityServiceEntity>(dbContext), IModalityServiceRepository
 {
     /// <summary>Deletes (softly, as any delete) every link of the modality.</summary>
     public async Task DeleteModalityServiceAsync(Guid modalityId)
@@ -29,39 +29,6 @@ public class EfCoreModalityServiceRepository(MasterdataDbContext dbContext)
         {
             link.Modality = ModalityValueObject.Create(modality);
         }
-        await DbContext.SaveChangesAsync();
-    }
-
-    /// <summary>Updates the links whose id is stored (deleted ones too, which come back), inserts the rest.</summary>
-    public async Task BulkInsertOrUpdateAsync(List<ModalityServiceEntity> entities)
-    {
-        var ids = entities.Select(x => x.Id).ToList();
-        var stored = await DbContext.Set<ModalityServiceEntity>().IgnoreQueryFilters().AsNoTracking()
-            .Where(x => ids.Contains(x.Id)).Select(x => x.Id).ToListAsync();
-        foreach (var entity in entities)
-        {
-            if (stored.Contains(entity.Id))
-            {
-                DbContext.Update(entity);
-            }
-            else
-            {
-                DbContext.Add(entity);
-            }
-        }
-        await DbContext.SaveChangesAsync();
-    }
-
-    public async Task BulkInsertAsync(List<ModalityServiceEntity> entities)
-        => await InsertManyAsync(entities);
-
-    public async Task BulkUpdateAsync(List<ModalityServiceEntity> entities)
-        => await UpdateManyAsync(entities);
-
-    /// <summary>Removes the rows for real, so their ids can be inserted again.</summary>
-    public async Task BulkDeleteAsync(List<ModalityServiceEntity> entities)
-    {
-        DbContext.RemoveRange(entities);
         await DbContext.SaveChangesAsync();
     }
 }

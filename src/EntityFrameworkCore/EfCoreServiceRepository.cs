@@ -8,7 +8,7 @@ namespace Melteria.Masterdata.EntityFrameworkCore;
 /// Rewrites the copies that the current tenant's services keep, and replaces services in bulk.
 /// </summary>
 public class EfCoreServiceRepository(MasterdataDbContext dbContext)
-    : EfCoreRepository<MasterdataDbContext, ServiceEntity, Guid>(dbContext), IServiceRepository
+    : EfCoreBulkRepository<ServiceEntity>(dbContext), IServiceRepository
 {
     public async Task UpdateServiceBodyPartsAsync(Guid id, string code, string name)
     {
@@ -53,30 +53,6 @@ public class EfCoreServiceRepository(MasterdataDbContext dbContext)
         {
             service.ServiceGroup = ServiceServiceGroupValueObject.Create(id, code, name);
         }
-        await DbContext.SaveChangesAsync();
-    }
-
-    public async Task BulkInsertAsync(List<ServiceEntity> entities)
-    {
-        await DbContext.Set<ServiceEntity>().AddRangeAsync(entities);
-        await DbContext.SaveChangesAsync();
-    }
-
-    public async Task BulkUpdateAsync(List<ServiceEntity> entities)
-    {
-        DbContext.Set<ServiceEntity>().UpdateRange(entities);
-        await DbContext.SaveChangesAsync();
-    }
-
-    /// <summary>
-    /// Deletes the rows for real, found by id, so the given entities may be detached copies and
-    /// their ids may be inserted again.
-    /// </summary>
-    public async Task BulkDeleteAsync(List<ServiceEntity> entities)
-    {
-        var ids = entities.Select(x => x.Id).ToList();
-        DbContext.Set<ServiceEntity>().RemoveRange(
-            await DbContext.Set<ServiceEntity>().IgnoreQueryFilters().Where(x => ids.Contains(x.Id)).ToListAsync());
         await DbContext.SaveChangesAsync();
     }
 
