@@ -82,6 +82,12 @@ namespace Volo.Abp.EntityFrameworkCore
                     {
                         entry.Property(nameof(IModificationAuditedObject.LastModifierId)).CurrentValue = CurrentUserId;
                     }
+                    if (entry.Entity is IDeletionAuditedObject
+                        && entry.Property(nameof(ISoftDelete.IsDeleted)) is { IsModified: true, CurrentValue: true, OriginalValue: false })
+                    {
+                        entry.Property(nameof(IHasDeletionTime.DeletionTime)).CurrentValue = DateTime.Now;
+                        entry.Property(nameof(IDeletionAuditedObject.DeleterId)).CurrentValue = CurrentUserId;
+                    }
                 }
             }
         }
@@ -247,21 +253,16 @@ namespace Volo.Abp.Domain.Repositories.EntityFrameworkCore
             }
         }
 
-        /// <summary>A soft-delete entity is marked deleted and kept; any other is removed.</summary>
+        /// <summary>
+        /// A soft-delete entity is marked deleted and kept (the context fills its deletion audit);
+        /// any other is removed.
+        /// </summary>
         private void MarkDeleted(TEntity entity)
         {
             if (entity is ISoftDelete && DbContext.Model.FindEntityType(typeof(TEntity))?.FindProperty(nameof(ISoftDelete.IsDeleted)) != null)
             {
                 MarkUpdated(entity);
-                var entry = DbContext.Entry(entity);
-                entry.Property(nameof(ISoftDelete.IsDeleted)).CurrentValue = true;
-                if (entity is IHasDeletionTime)
-                {
-                    entry.Property(nameof(IHasDeletionTime.DeletionTime)).CurrentValue = DateTime.Now;
-                    entry.Property(nameof(IDeletionAuditedObject.DeleterId)).CurrentValue =
-                        DbContext.GetService<IDbContextOptions>().FindExtension<CoreOptionsExtension>()?
-                            .ApplicationServiceProvider?.GetService<ICurrentUser>()?.Id;
-                }
+                DbContext.Entry(entity).Property(nameof(ISoftDelete.IsDeleted)).CurrentValue = true;
                 return;
             }
             DbContext.Remove(entity);
