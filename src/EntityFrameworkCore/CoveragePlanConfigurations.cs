@@ -1,7 +1,9 @@
+using System.Globalization;
 using Melteria.Masterdata.CoveragePlan;
 using Melteria.Masterdata.CoveragePlanService;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 
 namespace Melteria.Masterdata.EntityFrameworkCore;
 
@@ -14,9 +16,14 @@ public class CoveragePlanConfiguration : IEntityTypeConfiguration<CoveragePlanEn
     public void Configure(EntityTypeBuilder<CoveragePlanEntity> builder)
     {
         builder.OwnsOne(x => x.ProviderCategory);
-        builder.OwnsOne(x => x.ParentCoveragePlan, b => { b.ToJson(); b.OwnsMany(p => p.ServiceGroups); });
-        builder.OwnsOne(x => x.ComplementaryCoveragePlan, b => { b.ToJson(); b.OwnsMany(p => p.ServiceGroups); });
-        builder.OwnsOne(x => x.LastComplementaryCoveragePlan, b => { b.ToJson(); b.OwnsMany(p => p.ServiceGroups); });
+        // Amounts are kept as the exact text of the decimal, as for providers: UpdateAsync compares ToString() values.
+        foreach (var name in new[] { "MaximumCoverageLimitPerRequest", "MaximumCoverageLimitPatientPerMonth", "MaximumCoverageLimitPatientPerYear" })
+        {
+            builder.Property<decimal>(name).HasConversion(ExactText);
+        }
+        builder.OwnsOne(x => x.ParentCoveragePlan, PriceList);
+        builder.OwnsOne(x => x.ComplementaryCoveragePlan, PriceList);
+        builder.OwnsOne(x => x.LastComplementaryCoveragePlan, PriceList);
         builder.OwnsOne(x => x.Currency);
         builder.OwnsOne(x => x.InsuranceProvider);
         // The owned rows get a shadow key of their own, generated on insert.
@@ -30,5 +37,18 @@ public class CoveragePlanConfiguration : IEntityTypeConfiguration<CoveragePlanEn
         builder.OwnsOne(x => x.CoveragePlan);
         builder.OwnsOne(x => x.Service);
         builder.OwnsOne(x => x.MainPriceList);
+        builder.Navigation(x => x.MainPriceList).IsRequired(false);
+        builder.Property(x => x.ProviderServiceCode).IsRequired(false);
+    }
+
+    private static readonly ValueConverter<decimal, string> ExactText =
+        new(x => x.ToString(CultureInfo.InvariantCulture), x => decimal.Parse(x, CultureInfo.InvariantCulture));
+
+    private static void PriceList(OwnedNavigationBuilder<CoveragePlanEntity, CoveragePlanPriceListValueObject> builder)
+    {
+        builder.ToJson();
+        builder.Property(x => x.Percentage).HasConversion(ExactText);
+        builder.Property(x => x.CoveragePercentage).HasConversion(ExactText);
+        builder.OwnsMany(p => p.ServiceGroups);
     }
 }

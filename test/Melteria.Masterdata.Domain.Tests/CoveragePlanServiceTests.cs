@@ -24,7 +24,9 @@ public class CoveragePlanServiceTests : MasterdataTestBase
 
     private static CoveragePlanServiceEntity Row(Guid plan, Guid service, bool rowLocked = false) => CoveragePlanServiceEntity.Create(Args(plan, service, rowLocked: rowLocked));
 
-    private async Task<CoveragePlanServiceEntity> Create(Guid plan, Guid service, bool rowLocked = false) => (await Manager.CreateAsync(Row(plan, service, rowLocked))).Value;
+    private async Task<CoveragePlanServiceEntity> Create(Guid plan, Guid service, bool rowLocked = false) => await Create(Row(plan, service, rowLocked));
+
+    private async Task<CoveragePlanServiceEntity> Create(CoveragePlanServiceEntity row) => (await Manager.CreateAsync(row)).Value;
 
     private async Task<List<CoveragePlanServiceEntity>> Stored() => (await GetInNewScope<CoveragePlanServiceManager>().GetQueryableAsync()).Value.ToList();
 
@@ -50,6 +52,21 @@ public class CoveragePlanServiceTests : MasterdataTestBase
         Assert.Equal((CoveragePlanLogActionEnum.AddedNewService, Plan, xray, "H1", LogTypeEnum.ErpLog, "New service added"),
             (audit.Action, audit.CoveragePlanId, audit.ServiceId, audit.ServiceHISCode, audit.LogType, audit.ActionDescription));
         Assert.True((await Manager.GetAsync(Guid.NewGuid())).IsFailed);
+    }
+
+    [Fact]
+    public async Task A_row_without_a_main_price_list_or_provider_service_code_is_stored()
+    {
+        var args = Args(Plan, Guid.NewGuid(), priceList: false);
+        args.ProviderServiceCode = null;
+        var row = await Create(CoveragePlanServiceEntity.Create(args));
+        var listed = Args(OtherPlan, Guid.NewGuid());
+        listed.ProviderServiceCode = null;
+        await Manager.AddPriceListServiceAsync([listed]);
+
+        var stored = await Stored();
+        Assert.Equal((null, null), (stored.Single(x => x.Id == row.Id).MainPriceList, stored.Single(x => x.Id == row.Id).ProviderServiceCode));
+        Assert.Null(stored.Single(x => x.CoveragePlan.Id == OtherPlan).ProviderServiceCode);
     }
 
     [Fact]

@@ -20,10 +20,11 @@ public class CoveragePlanTests : MasterdataTestBase
         ServiceGroups = [new() { ServiceGroupId = Guid.NewGuid(), IsIncrease = true, Percentage = 5.123456m }]
     };
 
-    private static CoveragePlanEntity New(string code, Guid? provider = null, bool inherit = false, string? name = null, bool complementary = false) =>
+    private static CoveragePlanEntity New(string code, Guid? provider = null, bool inherit = false, string? name = null, bool complementary = false, decimal limit = 0) =>
         CoveragePlanEntity.Create(new CreateCoveragePlanArgs
         {
             Id = Guid.NewGuid(), Code = code, Name = name ?? code + " plan", ComplementaryCoveragePlan = complementary ? PriceListArgs() : null, Active = true, Priority = Priority.High, MaximumServicesNumber = 5,
+            MaximumCoverageLimitPerRequest = limit, MaximumCoverageLimitPatientPerMonth = 5 * limit, MaximumCoverageLimitPatientPerYear = 20 * limit,
             InheritProviderRequiredDocument = inherit, ParentCoveragePlan = PriceListArgs(),
             Currency = new ValueObjectArgs { Id = Currency, Code = "EUR", Name = "Euro" },
             Provider = new ValueObjectArgs { Id = provider ?? Provider, Code = "P", Name = "Provider" }
@@ -91,6 +92,26 @@ public class CoveragePlanTests : MasterdataTestBase
         Assert.Equal([CoveragePlanLogActionEnum.SetNameInReceipt, CoveragePlanLogActionEnum.SetMaximumNumberOfSelectedServices, CoveragePlanLogActionEnum.SelectCoveragePlanPatientPercentage], logs.Select(x => x.Action));
         Assert.Equal(("MaximumServicesNumber", "5", "7", "Maximum number of selected services set"), (logs[1].ChangedValue, logs[1].OldValue, logs[1].UpdatedValue, logs[1].ActionDescription));
         Assert.Equal(gold.Id, Assert.Single(Events.Of<CoveragePlanUpdatedEto>()).CoveragePlanId);
+    }
+
+    [Fact]
+    public async Task An_update_of_a_plan_read_back_from_the_database_logs_only_what_changed()
+    {
+        var gold = New("GOLD", limit: 1000);
+        await Manager.CreateAsync(gold);
+        await CompleteUnitOfWork();
+        var manager = GetInNewScope<ICoveragePlanManager>();
+        var stored = (await manager.GetAsync(gold.Id)).Value;
+
+        Assert.True((await manager.UpdateAsync(stored, new UpdateCoveragePlanArgs
+        {
+            Code = "GOLD", Name = "Gold Plus", Active = true, IsDefault = false, NotificationSkipped = false, LockSynchronization = false,
+            MaximumServicesNumber = 5, MaximumRequestLimitPerPatient = 0, MaximumCoverageLimitPerRequest = 1000,
+            MaximumCoverageLimitPatientPerMonth = 5000, MaximumCoverageLimitPatientPerYear = 20000, ParentCoveragePlan = PriceListArgs(),
+            Currency = new ValueObjectArgs { Id = Currency, Code = "EUR", Name = "Euro" }
+        })).IsSuccess);
+
+        Assert.Equal([CoveragePlanLogActionEnum.Create, CoveragePlanLogActionEnum.SetNameInReceipt], (await Stored(gold.Id)).CoveragePlanLogs.Select(x => x.Action).Order());
     }
 
     [Fact]
