@@ -216,7 +216,7 @@ public class ProviderManager : DomainService
         {
             CreatorId = CurrentUser.Id ?? Guid.Empty,
             CreatorName = CurrentUser.UserName ?? string.Empty,
-            LogType = LogTypeEnum.Update,
+            LogType = LogTypeEnum.Activate,
             CreationTime = DateTime.UtcNow,
             ProviderId = entity.Id,
             ProviderCode = entity.Code,

@@ -128,6 +128,15 @@ public class ServiceManager : DomainService, IServiceManager
         {
             return Result.Fail<ServiceEntity>(Localizer["ErrorCode:Masterdata:410", "Service", $"name '{args.Name}'"]);
         }
+        // Checked on the merged values before any change, so a rejected update leaves the entity as
+        // it was. A supplied report level always wins. Otherwise an exam keeps its level and any
+        // other type loses it. An exam with no level supplied and none stored is refused.
+        var serviceType = args.ServiceType ?? entity.ServiceType;
+        var reportLevel = args.ReportLevel ?? (serviceType == Enums.ServiceTypeEnum.Exam ? entity.ReportLevel : null);
+        if (serviceType == Enums.ServiceTypeEnum.Exam && reportLevel == null)
+        {
+            return Result.Fail<ServiceEntity>(Localizer["ErrorCode:Masterdata:425", "ReportLevel"]);
+        }
         // Every assignment below treats null as "keep the current value", so an update can never
         // clear a field to null this way.
         entity.Code = args.Code ?? entity.Code;
@@ -162,17 +171,8 @@ public class ServiceManager : DomainService, IServiceManager
         // Id, Code and Name.
         entity.ServiceGroup = args.ServiceGroup != null ? ServiceServiceGroupValueObject.Create(args.ServiceGroup.Id, args.ServiceGroup.Code, args.ServiceGroup.Name) : entity.ServiceGroup;
         entity.Classification = args.Classification != null ? ServiceClassificationValueObject.Create(args.Classification.Id, args.Classification.Code, args.Classification.Name) : entity.Classification;
-        // This must run after ServiceType is assigned above. A supplied report level always wins.
-        // Otherwise an exam keeps its level and any other type loses it. For example, switching an
-        // exam to a non-exam type without a report level sets it to null.
-        entity.ReportLevel = args.ReportLevel ?? (entity.ServiceType == Enums.ServiceTypeEnum.Exam ? entity.ReportLevel : null);
-        // Here the type is an exam, but no level was supplied and none was stored. The fields
-        // above are already set on the entity in memory when this returns, even though nothing is
-        // saved.
-        if (entity.ServiceType == Enums.ServiceTypeEnum.Exam && entity.ReportLevel == null)
-        {
-            return Result.Fail<ServiceEntity>(Localizer["ErrorCode:Masterdata:425", "ReportLevel"]);
-        }
+        // For example, switching an exam to a non-exam type without a report level sets it to null.
+        entity.ReportLevel = reportLevel;
         // Null leaves the linked body parts as they are. Each one is keyed by this entity's Id and
         // its possibly new Code.
         if (args.BodyParts != null)

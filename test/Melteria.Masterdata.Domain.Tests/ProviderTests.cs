@@ -159,7 +159,7 @@ public class ProviderTests : MasterdataTestBase
 
         Assert.True((await GetInNewScope<ProviderManager>().GetAsync(provider.Id)).Value.IsActive);
         Assert.Equal(
-            [(LogTypeEnum.Add, ProviderLogActionEnum.ProviderCreated), (LogTypeEnum.Update, ProviderLogActionEnum.ProviderDeactivated),
+            [(LogTypeEnum.Add, ProviderLogActionEnum.ProviderCreated), (LogTypeEnum.Activate, ProviderLogActionEnum.ProviderDeactivated),
              (LogTypeEnum.Activate, ProviderLogActionEnum.ProviderActivated)],
             (await StoredLogsAsync(provider.Id)).Select(l => (l.LogType, l.LogAction)));
     }

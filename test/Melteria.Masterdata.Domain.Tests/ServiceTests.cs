@@ -111,16 +111,19 @@ public class ServiceTests : MasterdataTestBase
     }
 
     [Fact]
-    public async Task Update_to_an_exam_without_a_report_level_fails_425()
+    public async Task Update_to_an_exam_without_a_report_level_fails_425_and_stores_nothing()
     {
         var args = Args("US", "Ultrasound");
         (args.ServiceType, args.ReportLevel) = (ServiceTypeEnum.Service, null);
         var service = (await Manager.CreateAsync(ServiceEntity.Create(args))).Value;
+        var other = await CreateAsync("MR", "MR Knee");
 
-        var result = await Manager.UpdateAsync(service, new() { ServiceType = ServiceTypeEnum.Exam });
+        var result = await Manager.UpdateAsync(service, new() { ServiceType = ServiceTypeEnum.Exam, Name = "US Exam" });
+        await Manager.UpdateAsync(other, new() { Taxable = false });
 
         Assert.Equal("ReportLevel is required", result.Errors[0].Message);
-        Assert.Empty(Events.Of<ServiceUpdatedLocalEto>());
+        Assert.Equal((ServiceTypeEnum.Service, "Ultrasound"), ((await ReadAsync(service.Id)).ServiceType, (await ReadAsync(service.Id)).Name));
+        Assert.Equal(other.Id, Assert.Single(Events.Of<ServiceUpdatedLocalEto>()).ServiceId);
         Assert.True((await Manager.UpdateAsync(service, new() { ServiceType = ServiceTypeEnum.Exam, ReportLevel = ReportStatusEnum.Verified })).IsSuccess);
         Assert.Equal(ReportStatusEnum.Verified, (await ReadAsync(service.Id)).ReportLevel);
     }
