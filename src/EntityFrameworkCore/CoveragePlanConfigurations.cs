@@ -1,9 +1,7 @@
-using System.Globalization;
 using Melteria.Masterdata.CoveragePlan;
 using Melteria.Masterdata.CoveragePlanService;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
-using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 
 namespace Melteria.Masterdata.EntityFrameworkCore;
 
@@ -16,10 +14,10 @@ public class CoveragePlanConfiguration : IEntityTypeConfiguration<CoveragePlanEn
     public void Configure(EntityTypeBuilder<CoveragePlanEntity> builder)
     {
         builder.OwnsOne(x => x.ProviderCategory);
-        // Amounts are kept as the exact text of the decimal, as for providers: UpdateAsync compares ToString() values.
+        // Amounts are kept as the exact text of the decimal, as for providers.
         foreach (var name in new[] { "MaximumCoverageLimitPerRequest", "MaximumCoverageLimitPatientPerMonth", "MaximumCoverageLimitPatientPerYear" })
         {
-            builder.Property<decimal>(name).HasConversion(ExactText);
+            builder.Property<decimal>(name).HasConversion(MasterdataDbContext.ExactDecimalText);
         }
         builder.OwnsOne(x => x.ParentCoveragePlan, PriceList);
         builder.OwnsOne(x => x.ComplementaryCoveragePlan, PriceList);
@@ -41,14 +39,11 @@ public class CoveragePlanConfiguration : IEntityTypeConfiguration<CoveragePlanEn
         builder.Property(x => x.ProviderServiceCode).IsRequired(false);
     }
 
-    private static readonly ValueConverter<decimal, string> ExactText =
-        new(x => x.ToString(CultureInfo.InvariantCulture), x => decimal.Parse(x, CultureInfo.InvariantCulture));
-
     private static void PriceList(OwnedNavigationBuilder<CoveragePlanEntity, CoveragePlanPriceListValueObject> builder)
     {
         builder.ToJson();
-        builder.Property(x => x.Percentage).HasConversion(ExactText);
-        builder.Property(x => x.CoveragePercentage).HasConversion(ExactText);
+        builder.Property(x => x.Percentage).HasConversion(MasterdataDbContext.ExactDecimalText);
+        builder.Property(x => x.CoveragePercentage).HasConversion(MasterdataDbContext.ExactDecimalText);
         builder.OwnsMany(p => p.ServiceGroups);
     }
 }

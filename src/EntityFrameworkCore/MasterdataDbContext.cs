@@ -1,4 +1,6 @@
+using System.Globalization;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using Volo.Abp.EntityFrameworkCore;
 
 namespace Melteria.Masterdata.EntityFrameworkCore;
@@ -9,6 +11,13 @@ namespace Melteria.Masterdata.EntityFrameworkCore;
 /// </summary>
 public class MasterdataDbContext : AbpDbContext<MasterdataDbContext>
 {
+    /// <summary>
+    /// Keeps an amount as the exact text of the decimal: SQLite's default text adds ".0", so 10 would
+    /// read back as 10.0, and the managers' UpdateAsync, which compare ToString() values, would log it as changed.
+    /// </summary>
+    internal static readonly ValueConverter<decimal, string> ExactDecimalText =
+        new(x => x.ToString(CultureInfo.InvariantCulture), x => decimal.Parse(x, CultureInfo.InvariantCulture));
+
     public MasterdataDbContext(DbContextOptions<MasterdataDbContext> options) : base(options)
     {
     }

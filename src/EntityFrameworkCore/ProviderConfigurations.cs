@@ -1,4 +1,3 @@
-using System.Globalization;
 using Melteria.Masterdata.Provider;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
@@ -22,12 +21,11 @@ public class ProviderConfiguration :
         {
             builder.Property(name).IsRequired(false);
         }
-        // Amounts are kept as the exact text of the decimal: SQLite's default text adds ".0", so 10 would
-        // read back as 10.0, and UpdateAsync, which compares ToString() values, would log it as changed.
+        // Amounts are kept as the exact text of the decimal, so an unchanged one is not logged as changed.
         foreach (var name in new[] { "VisitMinimumPaidPercentage", "MaximumCoverageLimitPerRequest", "MaximumCoverageLimitPatientPerMonth",
                      "MaximumCoverageLimitPatientPerYear", "MaximumAnnualLimit", "DeductionTaxPercentage" })
         {
-            builder.Property<decimal>(name).HasConversion(x => x.ToString(CultureInfo.InvariantCulture), x => decimal.Parse(x, CultureInfo.InvariantCulture));
+            builder.Property<decimal>(name).HasConversion(MasterdataDbContext.ExactDecimalText);
         }
         builder.OwnsOne(x => x.Address);
         builder.Navigation(x => x.Address).IsRequired();
