@@ -34,5 +34,6 @@ public class CoveragePlanDocumentValueObject : DocumentValueObject
         yield return Text;
         yield return Description;
         yield return Required;
+        yield return Document;
     }
 }

@@ -414,8 +414,9 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
 
     /// <summary>
     /// Builds one log entry per tracked property whose string form differs between the entity and
-    /// the arguments. Properties are looked up by name through reflection. A property missing on
-    /// either side, or holding null, counts as an empty string. For example, MaximumServicesNumber
+    /// the arguments. Properties are looked up by name through reflection. A null argument keeps
+    /// the stored value, so it logs nothing, except for a linked plan, which it removes; otherwise
+    /// a missing property or a null counts as an empty string. For example, MaximumServicesNumber
     /// 5 on the entity and 7 in the arguments gives a log with OldValue "5", UpdatedValue "7" and
     /// ChangedValue "MaximumServicesNumber".
     /// </summary>
@@ -458,10 +459,10 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
             if (nestedProp == null)
             {
                 // Renaming a property on the entity or the arguments makes GetProperty return null
-                // here. The comparison then sees an empty string instead of failing, so keep these
-                // names in step with the string entries above.
+                // here. The comparison then sees an empty string or the stored value instead of
+                // failing, so keep these names in step with the string entries above.
                 entityValue = entity.GetType().GetProperty(prop)?.GetValue(entity)?.ToString() ?? string.Empty;
-                argValue = args.GetType().GetProperty(prop)?.GetValue(args)?.ToString() ?? string.Empty;
+                argValue = args.GetType().GetProperty(prop)?.GetValue(args)?.ToString() ?? entityValue;
             }
             else
             {
@@ -469,7 +470,8 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
                 var argNested = args.GetType().GetProperty(prop)?.GetValue(args);
 
                 entityValue = entityNested?.GetType().GetProperty(nestedProp)?.GetValue(entityNested)?.ToString() ?? string.Empty;
-                argValue = argNested?.GetType().GetProperty(nestedProp)?.GetValue(argNested)?.ToString() ?? string.Empty;
+                // A null currency keeps the stored one; a null linked plan removes it.
+                argValue = argNested == null && prop == "Currency" ? entityValue : argNested?.GetType().GetProperty(nestedProp)?.GetValue(argNested)?.ToString() ?? string.Empty;
             }
 
             if (entityValue != argValue)
@@ -520,9 +522,10 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
             var entityValueString = entity.GetType().GetProperty(prop)?.GetValue(entity)?.ToString();
             var argValueString = args.GetType().GetProperty(prop)?.GetValue(args)?.ToString();
 
-            if (entityValueString != argValueString)
+            // A null argument keeps the stored value, so it logs nothing.
+            if (argValueString != null && entityValueString != argValueString)
             {
-                // An argument string that is missing or does not parse as a bool counts as false.
+                // An argument string that does not parse as a bool counts as false.
                 var argValue = bool.TryParse(argValueString, out var parsedBool) && parsedBool;
 
                 if (propertyLogDictionary[prop].TryGetValue(argValue, out var action))

@@ -288,8 +288,7 @@ public class MainPriceListManager : DomainService, IMainPriceListManager
     /// <summary>
     /// Compares each property of the update args with the entity property of the same name, as
     /// strings, and logs one Updated entry per difference. A property missing on the entity reads
-    /// as null, and a null arg differs from a non-null value, so an arg left null to mean "keep"
-    /// still yields a log entry.
+    /// as null; an arg left null means "keep" and yields no log entry.
     /// </summary>
     private List<MainPriceListLogValueObject> CreateMainPriceListLogs(MainPriceListEntity entity, UpdateMainPriceListArgs args)
     {
@@ -302,7 +301,7 @@ public class MainPriceListManager : DomainService, IMainPriceListManager
             string original = entity.GetType().GetProperty(p.Name)?.GetValue(entity)?.ToString();
             string update = args.GetType().GetProperty(p.Name)?.GetValue(args)?.ToString();
 
-            if (original != update)
+            if (update != null && original != update)
             {
                 mainPriceListLogList.Add(MainPriceListLogValueObject.Create(new CreateMainPriceListLogArgs
                 {

@@ -37,5 +37,6 @@ public class ProviderDocumentValueObject : DocumentValueObject
         yield return Text;
         yield return Description;
         yield return Required;
+        yield return Document;
     }
 }

@@ -8,6 +8,7 @@ using Melteria.Masterdata.LocalEventArgs;
 using Melteria.Masterdata.Localization;
 using System.Threading.Tasks;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;
 using Volo.Abp.EventBus.Local;
@@ -19,7 +20,7 @@ public class ProviderCategoryManager(
 IRepository<ProviderCategoryEntity, Guid> providerCategoryRepository,
 IStringLocalizer<MasterdataResource> localizer,
 ILocalEventBus localEventBus,
-ICurrentUser currentUser) : DomainService
+ICurrentUser currentUser) : DomainService, IProviderCategoryManager
 {
     private readonly IRepository<ProviderCategoryEntity, Guid> ProviderCategoryRepository = providerCategoryRepository;
     private IStringLocalizer<MasterdataResource> Localizer = localizer;
@@ -31,6 +32,15 @@ ICurrentUser currentUser) : DomainService
         var ProviderCategory = await ProviderCategoryRepository.GetAsync(id);
 
         return Result.Ok(ProviderCategory);
+    }
+
+    public async Task<Result<IQueryable<ProviderCategoryEntity>>> CreateFilteredQuery(ProviderCategoryCreateFilteredQueryArgs args)
+    {
+        var queryable = await ProviderCategoryRepository.GetQueryableAsync();
+        queryable = queryable.WhereIf(Regex.IsMatch(args.SearchBy ?? "", "code", RegexOptions.IgnoreCase), x => x.Code.Contains(args.Q));
+        queryable = queryable.WhereIf(Regex.IsMatch(args.SearchBy ?? "", "name", RegexOptions.IgnoreCase), x => x.Name.Contains(args.Q));
+
+        return Result.Ok(queryable);
     }
 
     public async Task<Result<IQueryable<ProviderCategoryEntity>>> GetQueryableAsync()

@@ -74,20 +74,21 @@ public class CoveragePlanServiceTests : MasterdataTestBase
     {
         var locked = await Create(Plan, Guid.NewGuid(), rowLocked: true);
         var free = await Create(Plan, Guid.NewGuid());
-        UpdateCoveragePlanServiceArgs Edit(bool lockRow, decimal deposit = 30) => new()
+        UpdateCoveragePlanServiceArgs Edit(bool lockRow, decimal deposit = 30, decimal price = 150) => new()
         {
-            ServicePrice = 150, Deposit = deposit, InsuranceCoveragePercentage = 80, PatientPercentage = 20, InsuranceCoveragePrice = 120, PatientPrice = 30,
+            ServicePrice = price, Deposit = deposit, InsuranceCoveragePercentage = 80, PatientPercentage = 20, InsuranceCoveragePrice = 120, PatientPrice = 30,
             RefundablePercentage = 100, LockSynchronization = lockRow, ProviderServiceCode = "NEW", Taxable = true
         };
 
         Assert.Equal("The deposit cannot be greater than the price", (await Manager.UpdateAsync(free, Edit(false, 101))).Errors[0].Message);
-        Assert.True((await Manager.UpdateAsync(locked, Edit(true))).IsSuccess);
+        Assert.Equal("The deposit cannot be greater than the price", (await Manager.UpdateAsync(locked, Edit(true, 60, 50))).Errors[0].Message);
+        Assert.True((await Manager.UpdateAsync(locked, Edit(true, 120))).IsSuccess);
         Assert.True((await Manager.UpdateAsync(free, Edit(false))).IsSuccess);
 
         var stored = await Stored();
         var l = stored.Single(x => x.Id == locked.Id);
         var f = stored.Single(x => x.Id == free.Id);
-        Assert.Equal((150m, 30m, 120m, 30m, true, "NEW", true), (l.ServicePrice, l.Deposit, l.InsuranceCoveragePrice, l.PatientPrice, l.PriceEditedManually, l.ProviderServiceCode, l.Taxable));
+        Assert.Equal((150m, 120m, 120m, 30m, true, "NEW", true), (l.ServicePrice, l.Deposit, l.InsuranceCoveragePrice, l.PatientPrice, l.PriceEditedManually, l.ProviderServiceCode, l.Taxable));
         Assert.Equal((100m, 10m, 0m, false, "NEW", true), (f.ServicePrice, f.Deposit, f.PatientPrice, f.PriceEditedManually, f.ProviderServiceCode, f.Taxable));
         var audits = Events.Of<CoveragePlanServiceActionDoneEto>().Where(x => x.ServiceId == locked.Service.Id && x.ChangedValue != null).ToList();
         Assert.Equal(["Deposit", "InsuranceCoveragePrice", "PatientPrice", "ProviderServiceCode", "ServicePrice", "Taxable"], audits.Select(x => x.ChangedValue).Order());

@@ -110,8 +110,9 @@ public class CoveragePlanTests : MasterdataTestBase
             MaximumCoverageLimitPatientPerMonth = 5000, MaximumCoverageLimitPatientPerYear = 20000, ParentCoveragePlan = PriceListArgs(),
             Currency = new ValueObjectArgs { Id = Currency, Code = "EUR", Name = "Euro" }
         })).IsSuccess);
+        Assert.True((await manager.UpdateAsync(stored, new UpdateCoveragePlanArgs { Name = "Gold Max", ParentCoveragePlan = PriceListArgs() })).IsSuccess);
 
-        Assert.Equal([CoveragePlanLogActionEnum.Create, CoveragePlanLogActionEnum.SetNameInReceipt], (await Stored(gold.Id)).CoveragePlanLogs.Select(x => x.Action).Order());
+        Assert.Equal([CoveragePlanLogActionEnum.Create, CoveragePlanLogActionEnum.SetNameInReceipt, CoveragePlanLogActionEnum.SetNameInReceipt], (await Stored(gold.Id)).CoveragePlanLogs.Select(x => x.Action).Order());
     }
 
     [Fact]

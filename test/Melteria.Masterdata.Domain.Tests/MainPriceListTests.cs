@@ -56,6 +56,7 @@ public class MainPriceListTests : MasterdataTestBase
 
         Assert.True((await Manager.UpdateAsync(list, new UpdateMainPriceListArgs { Code = "VIP" })).IsFailed);
         var result = await Manager.UpdateAsync(list, new UpdateMainPriceListArgs { Code = "GEN", Name = "Main", Note = "new" });
+        await Manager.UpdateAsync(list, new UpdateMainPriceListArgs { Name = "Main" });
 
         Assert.True(result.IsSuccess);
         var read = (await GetInNewScope<IMainPriceListManager>().GetAsync(list.Id)).Value;
@@ -63,7 +64,8 @@ public class MainPriceListTests : MasterdataTestBase
         var logs = (await GetInNewScope<IMainPriceListManager>().GetMainPriceListLogListByMainPriceListIdAsync(list.Id)).Value.ToList();
         Assert.Equal(["Name updated", "Note updated"], logs.Select(l => l.ActionDescription));
         Assert.All(logs, l => Assert.Equal((list.Id, MainPriceListLogActionEnum.Updated), (l.MainPriceListId, l.Action)));
-        var updated = Assert.Single(Events.Of<MainPriceListUpdatedLocalEto>());
+        Assert.Equal(2, Events.Of<MainPriceListUpdatedLocalEto>().Count());
+        var updated = Events.Of<MainPriceListUpdatedLocalEto>().First();
         Assert.Equal((list.Id, "GEN", "Main"), (updated.MainPriceListId, updated.MainPriceListCode, updated.MainPriceListName));
     }
 

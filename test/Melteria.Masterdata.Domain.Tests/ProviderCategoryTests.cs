@@ -8,7 +8,7 @@ namespace Melteria.Masterdata.Tests;
 
 public class ProviderCategoryTests : MasterdataTestBase
 {
-    private ProviderCategoryManager Manager => GetRequiredService<ProviderCategoryManager>();
+    private IProviderCategoryManager Manager => GetRequiredService<IProviderCategoryManager>();
 
     private static ProviderCategoryEntity New(string code, string name, bool active = true) =>
         ProviderCategoryEntity.Create(new CreateProviderCategoryArgs { Id = Guid.NewGuid(), Code = code, Name = name, IsActive = active });
@@ -19,9 +19,10 @@ public class ProviderCategoryTests : MasterdataTestBase
         var hospital = (await Manager.CreateAsync(New("H", "Hospital"))).Value;
         await Manager.CreateAsync(New("L", "Lab", active: false));
 
-        var stored = (await GetInNewScope<ProviderCategoryManager>().GetAsync(hospital.Id)).Value;
+        var stored = (await GetInNewScope<IProviderCategoryManager>().GetAsync(hospital.Id)).Value;
         Assert.Equal(("H", "Hospital", "", ""), (stored.Code, stored.Name, stored.SecondaryLanguageName, stored.Description));
         Assert.Equal("Hospital", Assert.Single((await Manager.GetQueryableAsync()).Value).Name);
+        Assert.Equal("Lab", Assert.Single((await Manager.CreateFilteredQuery(new ProviderCategoryCreateFilteredQueryArgs { SearchBy = "name", Q = "La" })).Value).Name);
         var created = Events.Of<ProviderCategoryCreatedLocalEto>().Single(e => e.Id == hospital.Id);
         Assert.Equal(("H", "Hospital"), (created.Code, created.Name));
     }
@@ -37,7 +38,7 @@ public class ProviderCategoryTests : MasterdataTestBase
         Assert.Equal("Provider Category with code 'H' already exists", (await Manager.UpdateAsync(lab, new UpdateProviderCategoryArgs { Code = "H" })).Errors[0].Message);
         Assert.Equal("Provider Category with name 'Hospital' already exists", (await Manager.UpdateAsync(lab, new UpdateProviderCategoryArgs { Name = "Hospital" })).Errors[0].Message);
         Assert.Equal(2, (await Manager.GetQueryableAsync()).Value.Count());
-        Assert.Equal("L", (await GetInNewScope<ProviderCategoryManager>().GetAsync(lab.Id)).Value.Code);
+        Assert.Equal("L", (await GetInNewScope<IProviderCategoryManager>().GetAsync(lab.Id)).Value.Code);
     }
 
     [Fact]
@@ -47,7 +48,7 @@ public class ProviderCategoryTests : MasterdataTestBase
 
         Assert.True((await Manager.UpdateAsync(lab, new UpdateProviderCategoryArgs { Name = "Laboratory", Description = "tests" })).IsSuccess);
 
-        var stored = (await GetInNewScope<ProviderCategoryManager>().GetAsync(lab.Id)).Value;
+        var stored = (await GetInNewScope<IProviderCategoryManager>().GetAsync(lab.Id)).Value;
         Assert.Equal(("L", "Laboratory", "tests", true), (stored.Code, stored.Name, stored.Description, stored.IsActive));
         var updated = Assert.Single(Events.Of<ProviderCategoryUpdatedLocalEto>());
         Assert.Equal((lab.Id, "Laboratory"), (updated.Id, updated.Name));
@@ -62,7 +63,7 @@ public class ProviderCategoryTests : MasterdataTestBase
         Assert.True((await Manager.DeleteAsync(lab.Id)).IsSuccess);
 
         Assert.Equal($"Provider Category {missing} was not found", (await Manager.DeleteAsync(missing)).Errors[0].Message);
-        await Assert.ThrowsAsync<EntityNotFoundException>(() => GetInNewScope<ProviderCategoryManager>().GetAsync(lab.Id));
+        await Assert.ThrowsAsync<EntityNotFoundException>(() => GetInNewScope<IProviderCategoryManager>().GetAsync(lab.Id));
         Assert.Equal(lab.Id, Assert.Single(Events.Of<ProviderCategoryDeletedLocalEto>()).Id);
     }
 }

@@ -21,3 +21,10 @@ public class UpdateProviderCategoryArgs
     public string? Description { get; set; }
     public bool? IsActive { get; set; }
 }
+
+public class ProviderCategoryCreateFilteredQueryArgs
+{
+    /// <summary>Which fields Q is searched in: "code", "name" or both (for example "codeAndName").</summary>
+    public string? SearchBy { get; set; }
+    public string Q { get; set; }
+}
