@@ -161,9 +161,10 @@ public class CoveragePlanServiceManager : DomainService
 
     public async Task<Result<CoveragePlanServiceEntity>> UpdateAsync(CoveragePlanServiceEntity entity, UpdateCoveragePlanServiceArgs args)
     {
-        // Compared against the price the row has after this update: the args price where it is
-        // applied below, else the stored one.
-        var servicePrice = entity.LockSynchronization || (entity.CoveragePlan.LockSynchronization && NotMainPriceListService(entity.MainPriceList)) ? args.ServicePrice : entity.ServicePrice;
+        // Compared against the price the row has after this update: the args price where the two
+        // lock checks below apply it, else the stored one.
+        var servicePrice = (entity.CoveragePlan.LockSynchronization || entity.LockSynchronization) && (NotMainPriceListService(entity.MainPriceList) || entity.LockSynchronization)
+            ? args.ServicePrice : entity.ServicePrice;
         if (args.Deposit > servicePrice)
         {
             return Result.Fail(Localizer["ErrorCode:Masterdata:427"]);
